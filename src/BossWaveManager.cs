@@ -40,9 +40,9 @@ public class BossWaveManager : MonoBehaviour
             if (existingBoss != null)
             {
                 currentBoss = existingBoss.gameObject;
+                currentWave = 1;
                 SubscribeToBossDeath(currentBoss);
                 ShowBossHealthBar(currentBoss);
-                currentWave = 1;
                 DebugUI.I?.Set($"Boss Wave {currentWave}/{totalWaves}");
             }
         }
