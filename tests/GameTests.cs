@@ -20,6 +20,16 @@ public class GameTests
 
     private void PlayerAt(float x, float y) => scene.player.transform.position = new Vector3(x, y, 0f);
 
+    private static string Printed(System.Action act)
+    {
+        var output = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(output);
+        try { act(); }
+        finally { System.Console.SetOut(console); }
+        return output.ToString();
+    }
+
     [Theory]
     [InlineData(PlayerMaskType.None, 6f)]
     [InlineData(PlayerMaskType.Assassin, 10f)]
@@ -37,7 +47,7 @@ public class GameTests
     public void PunchMovesTheHandOutAndBack()
     {
         Vector3 rest = scene.punch.transform.localPosition;
-        Press(Keyboard.current.spaceKey);
+        Assert.Contains("(sound: Punch)", Printed(() => Press(Keyboard.current.spaceKey)));
         World.Run(0.04f);
         Assert.True(scene.punch.transform.localPosition.y > rest.y);
         World.Run(0.2f);
@@ -193,13 +203,22 @@ public class GameTests
     {
         int deaths = 0;
         Melee.OnDied += () => deaths++;
-        Melee.TakeDamage(40f);
+        Melee.maskDropPrefab = World.Prefab("Mask");
+        Melee.maskDropPrefab.tag = "MaskDrop";
+        Assert.Contains("(sound: Death", Printed(() => Melee.TakeDamage(40f)));
         Melee.TakeDamage(5f);
         Assert.Equal(0f, Melee.hp);
         Assert.Equal(1, deaths);
         Assert.Equal("Enemy defeated", Shown);
         World.Run(World.FrameLength);
         Assert.Empty(Object.FindObjectsByType<EnemyAIController>(FindObjectsSortMode.None));
+        Assert.Equal(-15f, GameObject.FindGameObjectWithTag("MaskDrop").transform.position.x);
+    }
+
+    [Fact]
+    public void SoundWithoutClipWarns()
+    {
+        Assert.Contains("Warning", Printed(() => AudioManager.Instance.PlaySfx("Missing")));
     }
 
     [Fact]
@@ -218,14 +237,19 @@ public class GameTests
         Assert.True(bar.bar.activeSelf);
         Assert.Equal("Hunter Boss - Wave 2", bar.nameLabel.text);
         Assert.Equal(1f, bar.fill.fillAmount);
+        PlayerAt(15f, -6f);
+        World.Run(1f);
+        Assert.True(scene.playerHealth.hp < 100f);
 
         next.GetComponent<Health>().TakeDamage(30f);
         World.Run(1.9f);
         Assert.False(scene.winOverlay.activeSelf);
         World.Run(0.2f);
         Assert.True(scene.winOverlay.activeSelf);
-        Assert.Equal(0f, Time.timeScale);
         Assert.Equal("Victory!", Shown);
+        PlayerAt(-15f, -5f);
+        World.Run(1f);
+        Assert.Equal(0f, scene.meleeEnemy.transform.position.y);
     }
 
     [Fact]
