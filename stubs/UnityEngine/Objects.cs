@@ -39,7 +39,7 @@ namespace UnityEngine
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object =>
-            World.Live().SelectMany(g => g.components).OfType<T>().ToArray();
+            World.LiveComponents<T>().ToArray();
     }
 
     public enum FindObjectsSortMode { None }

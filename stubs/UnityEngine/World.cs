@@ -63,10 +63,10 @@ namespace UnityEngine
         static void FixedStep()
         {
             foreach (var b in Behaviours().Where(b => b.started)) Send(b, "FixedUpdate");
-            foreach (var body in Live().SelectMany(g => g.components).OfType<Rigidbody2D>())
+            foreach (var body in LiveComponents<Rigidbody2D>())
                 body.transform.position += (Vector3)(body.linearVelocity * Time.fixedDeltaTime);
 
-            var colliders = Live().SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.enabled).ToArray();
+            var colliders = LiveComponents<Collider2D>().Where(c => c.enabled).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
@@ -83,8 +83,9 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g.live && g.activeInHierarchy).ToArray();
 
-        static MonoBehaviour[] Behaviours() =>
-            Live().SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled && b.awoken).ToArray();
+        internal static IEnumerable<T> LiveComponents<T>() => Live().SelectMany(g => g.components).OfType<T>();
+
+        static MonoBehaviour[] Behaviours() => LiveComponents<MonoBehaviour>().Where(b => b.enabled && b.awoken).ToArray();
 
         /// <summary>Calls Awake once on each component of an active scene object and its active children.</summary>
         internal static void Awaken(GameObject root)
@@ -116,7 +117,7 @@ namespace UnityEngine
             var key = (b.GetType(), message);
             if (!messages.TryGetValue(key, out var method))
                 messages[key] = method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            try { method?.Invoke(b, method.GetParameters().Length == 0 ? null : args); }
+            try { method?.Invoke(b, args); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
         }
     }
