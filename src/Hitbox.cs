@@ -9,6 +9,7 @@ public class Hitbox : MonoBehaviour
     public float lifetime = 0.12f;
     public LayerMask hitLayers;
     GameObject owner;
+    bool hasHit; // Destroy takes effect only at the end of the frame
 
     public void Init(GameObject owner, float damage, float lifetime, LayerMask hitLayers)
     {
@@ -34,7 +35,7 @@ public class Hitbox : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.gameObject == owner) return; // ignore owner
+        if (hasHit || col.gameObject == owner) return; // ignore owner and targets after the first
 
         // Bit test of the collider's layer against the mask; colliders on other layers are
         // ignored.
@@ -45,6 +46,7 @@ public class Hitbox : MonoBehaviour
         if (ph != null)
         {
             ph.TakeDamage(damage);
+            hasHit = true;
             Destroy(gameObject);
             return;
         }
@@ -54,6 +56,7 @@ public class Hitbox : MonoBehaviour
         if (h != null)
         {
             h.TakeDamage(damage);
+            hasHit = true;
             Destroy(gameObject);
             return;
         }

@@ -16,6 +16,7 @@ public class Projectile : MonoBehaviour
 
     private Vector2 dir;
     private GameObject owner;
+    private bool hasHit; // Destroy takes effect only at the end of the frame
 
     public void Init(GameObject owner, Vector2 dir, float speed, float damage, float lifetime, LayerMask enemyLayers)
     {
@@ -43,7 +44,7 @@ public class Projectile : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.gameObject == owner) return;
+        if (hasHit || col.gameObject == owner) return;
 
         // Objects on matching layers without PlayerHealth or Health are passed through without
         // destroying the projectile.
@@ -70,6 +71,7 @@ public class Projectile : MonoBehaviour
             }
 
             Debug.Log("Projectile hit player, destroying projectile");
+            hasHit = true;
             Destroy(gameObject);
             return;
         }
@@ -91,6 +93,7 @@ public class Projectile : MonoBehaviour
             }
 
             Debug.Log("Projectile hit enemy, destroying projectile");
+            hasHit = true;
             Destroy(gameObject);
         }
     }

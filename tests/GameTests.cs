@@ -31,16 +31,18 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(PlayerMaskType.None, 6f)]
-    [InlineData(PlayerMaskType.Assassin, 10f)]
-    [InlineData(PlayerMaskType.Hunter, 8f)]
-    public void AttackHurtsTheEnemyAheadByMask(PlayerMaskType mask, float damage)
+    [InlineData(PlayerMaskType.None, 6f, 2)]
+    [InlineData(PlayerMaskType.Assassin, 10f, 1)]
+    [InlineData(PlayerMaskType.Hunter, 8f, 1)]
+    public void AttackHurtsTheEnemiesAheadByMask(PlayerMaskType mask, float damage, int targets)
     {
+        var boss = scene.boss.GetComponent<Health>();
         scene.masks.currentMask = mask;
+        scene.boss.transform.position = new Vector3(-15f, 0f, 0f);
         PlayerAt(-15f, -1f);
         Press(Keyboard.current.spaceKey);
         World.Run(0.3f);
-        Assert.Equal(30f - damage, Melee.hp);
+        Assert.Equal(damage * targets, 30f - Melee.hp + boss.maxHp - boss.hp);
     }
 
     [Fact]
